@@ -11,6 +11,8 @@ namespace DG.Tweening
     public enum Ease { Linear, InQuad, OutQuad }
 
     public delegate void TweenCallback();
+    public delegate T DOGetter<out T>();
+    public delegate void DOSetter<in T>(T p_value);
 
     public class Tween
     {
@@ -63,6 +65,9 @@ namespace DG.Tweening
             Tweens.Add(tweener);
             return tweener;
         }
+
+        public static Tweener To(DOGetter<float> p_getter, DOSetter<float> p_setter, float p_endValue, float p_duration) =>
+            To(p_setter, p_getter(), p_endValue, p_duration, x => p_setter(x));
 
         internal static void Update(float p_deltaTime, float p_unscaledDeltaTime)
         {

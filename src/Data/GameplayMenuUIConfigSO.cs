@@ -12,10 +12,16 @@ namespace ElleLia.VF.UI.Data
         [SerializeField] private Ease _ease = Ease.Linear;
         [SerializeField] private float _duration = 0.25f;
         [SerializeField] private float _focusDistance = 0.1f;
+        [SerializeField] private string _hudPanelName = string.Empty;
 
         public Ease Ease => _ease;
         public float Duration => _duration;
 
         public float FocusDistance => _focusDistance;
+
+        /// <summary>
+        /// Name of the HUD panel the menu hides and shows; empty takes the scene's first HUD.
+        /// </summary>
+        public string HudPanelName => _hudPanelName;
     }
 }

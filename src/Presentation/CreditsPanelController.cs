@@ -8,6 +8,13 @@ namespace ElleLia.VF.UI.Presentation
 {
     public partial class CreditsPanelController : PanelController
     {
+        private IInputSceneManager _inputSceneManager;
+        private CreditsPanelData _data;
+        private RectTransform _credits, _creditsMask;
+        private Vector2 _creditsStartPos;
+        private bool _scroll;
+        private float _delayTimer;
+
         public event Action OnExitCredits;
 
         public CreditsPanelController(ref PanelControllerBaseData p_baseData, CreditsPanelData p_data)

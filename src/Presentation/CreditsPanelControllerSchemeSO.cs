@@ -1,10 +1,6 @@
-using ElleLia.Core.Adapters.Logic;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Input.Logic;
-using ElleLia.Core.Registry.Logic;
 using ElleLia.Core.UI.Logic;
-using ElleLia.VF.Simulation;
-using ElleLia.VF.UI.StatisticPanel;
 using UnityEngine;
 
 namespace ElleLia.VF.UI.Presentation

@@ -7,7 +7,6 @@ using ElleLia.Core.Effects.Logic;
 using ElleLia.Core.Identification.Logic;
 using ElleLia.Core.UI.Data;
 using ElleLia.Core.UI.Logic;
-using ElleLia.Gameplay.Utils;
 using ElleLia.VF.Save.Logic;
 using ElleLia.VF.UI.Data;
 using JetBrains.Annotations;
@@ -18,6 +17,15 @@ namespace ElleLia.VF.UI.Presentation
 {
     public partial class EffectsUIController : PanelController
     {
+        private readonly EffectUIGroupData[] _groups;
+        private readonly string _objGuid;
+        private List<EffectTuple> _displayedEffects;
+        private readonly Queue<EffectArgs> _effectsQueue;
+        private readonly EffectsUIDatabaseSO _effectsUiDatabase;
+        private readonly IEffectsSceneManager _effectsSceneManager;
+        private readonly ISaveProjectManager _saveProjectManager;
+        private GameObject _object;
+
         /// <summary>
         /// Shows icons for effects on one object, split into groups, each with a fixed-size pool of
         /// icon prefabs.

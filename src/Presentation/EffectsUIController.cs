@@ -1,5 +1,4 @@
 using System;
-using ElleLia.Core.Base.Extensions;
 using ElleLia.Core.Effects.Data;
 using ElleLia.Core.Effects.Logic;
 using ElleLia.Core.Input.Logic;
@@ -89,9 +88,9 @@ namespace ElleLia.VF.UI.Presentation
             if(_config.HasDifferentAffectionSprites)
                 _icon.sprite = _data.AffectionType switch
                 {
-                    AffectionType.NEUTRAL => _config.Icon,
-                    AffectionType.POSITIVE => _config.PositiveIcon,
-                    AffectionType.NEGATIVE => _config.NegativeIcon,
+                    AffectionType.NoAffection => _config.Icon,
+                    AffectionType.SettlerPositiveAffection => _config.PositiveIcon,
+                    AffectionType.SettlerNegativeAffection => _config.NegativeIcon,
                     _ => throw new ArgumentOutOfRangeException()
                 };
             else

@@ -3,7 +3,6 @@ using ElleLia.Core.Input.Logic;
 using ElleLia.Core.Management.Logic;
 using ElleLia.Core.UI.Logic;
 using ElleLia.VF.Save.Logic;
-using static ElleLia.Core.Architecture.Data.DefaultContainer<ElleLia.Core.Architecture.Data.ISceneContainer>;
 
 namespace ElleLia.VF.UI.Presentation
 {

@@ -19,6 +19,13 @@ namespace ElleLia.VF.UI.Presentation
     /// </summary>
     public partial class GameplayMenuUIController : MenuUIPanelController
     {
+        private IScenesProjectManager _scenesManager;
+        private ITimeProjectManager _timeManager;
+        private IInputSceneManager _inputSceneManager;
+        private IPostProcessingSceneManager _postProcessingManager;
+        private GameplayMenuUIConfigSO _config;
+        private HUDPanelController _hud;
+
         #region Constructor
 
         /// <param name="p_config"> Config for ui menu. </param>

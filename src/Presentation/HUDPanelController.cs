@@ -4,8 +4,6 @@ using ElleLia.Core.Management.Logic;
 using ElleLia.Core.UI.Logic;
 using ElleLia.VF.UI.Data;
 using DG.Tweening;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -18,6 +16,10 @@ namespace ElleLia.VF.UI.Presentation
     /// </summary>
     public partial class HUDPanelController : PanelController
     {
+        private ICoroutinesProjectManager _coroutines;
+        private Transform _reticle;
+        public CanvasGroup Fader { get; private set; }
+
         /// <summary>
         /// Looks up the coroutine runner and the reticle and fader references, so panel element
         /// slots 1 and 2 must hold them in that order.

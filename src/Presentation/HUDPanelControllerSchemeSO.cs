@@ -1,13 +1,9 @@
 using ElleLia.Core.Architecture.Data;
-using ElleLia.Core.Audio.GameplaySavedData;
 using ElleLia.Core.Audio.Logic;
 using ElleLia.Core.Input.Logic;
 using ElleLia.Core.UI.Data;
 using ElleLia.Core.UI.Logic;
-using ElleLia.Core.Visualization.Logic;
-using ElleLia.VF.Controller.Logic;
 using ElleLia.VF.Save.Logic;
-using ElleLia.VF.Simulation;
 using ElleLia.VF.Tutorial.Entrance.Logic;
 using ElleLia.VF.UI.Data;
 using ElleLia.VF.UI.Logic;

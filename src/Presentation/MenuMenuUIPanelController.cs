@@ -15,6 +15,14 @@ namespace ElleLia.VF.UI.Presentation
 {
     public sealed partial class MenuMenuUIPanelController : MenuUIPanelController
     {
+        private Save.Logic.ISaveProjectManager _saveManager;
+        private ElleLia.Core.UI.Data.AdditionalPanelData _additionalPanelData;
+        private CanvasGroup _fadeCanvasGroup;
+        private ElementReference _gameInfoElement;
+        private CreditsPanelController _creditsPanel;
+        private PanelController _compendiumTogglePanel;
+        private Button _continueButton;
+
         #region Constructor
 
         public MenuMenuUIPanelController(ref PanelControllerBaseData p_baseData, MenuUISFXCollection p_sfxCollection)

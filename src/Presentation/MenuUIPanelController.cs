@@ -22,8 +22,8 @@ namespace ElleLia.VF.UI.Presentation
         private Dictionary<PanelController, Button> _panelToButtonMap;
         private Dictionary<string, Button> _buttons;
 
-        private MenuUISFXCollection _sfxCollection;
-        private Camera _currentCamera;
+        protected MenuUISFXCollection _sfxCollection;
+        protected Camera _currentCamera;
 
         private PanelController _currentPanel;
 

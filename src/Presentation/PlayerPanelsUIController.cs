@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ElleLia.Core.Architecture;
 using ElleLia.Core.Architecture.Data;
-using ElleLia.Core.Input.Data;
 using ElleLia.Core.Input.Logic;
 using ElleLia.Core.Time.Data;
 using ElleLia.Core.Time.Logic;
@@ -17,6 +16,16 @@ namespace ElleLia.VF.UI.Presentation
 {
     public partial class PlayerPanelsUIController : PanelController
     {
+        private ITimeProjectManager _timeManager;
+        private IInputSceneManager _inputSceneManager;
+        private IUiSceneManager _uiSceneManager;
+        private PlayerPanelsUISFXCollection _sfxCollection;
+        private Camera _currentCamera;
+        private Tooltip _unavailableInDemoTooltip;
+        private Button _previousSectionButton, _nextSectionButton;
+        private byte _currentSubpanelIndex, _nextSubpanelIndex;
+        public SubpanelUIController[] PlayerSubpanels { get; private set; }
+
         public event BoolDelegate OnCanBeClosed;
 
         public PlayerPanelsUIController(

@@ -7,6 +7,9 @@ namespace ElleLia.VF.UI.Presentation
 {
     public partial class SubpanelUIController : PanelController
     {
+        public Button SectionButton { get; private set; }
+        public Image Selection { get; private set; }
+
         public SubpanelUIController(ref PanelControllerBaseData p_baseData) : base(ref p_baseData)
         {
             SectionButton = PanelReferences.PanelElements[1].GetReference<Button>("Button");

@@ -53,6 +53,13 @@ namespace UnityEngine.SceneManagement
             return true;
         }
 
+        public static void MoveGameObjectToScene(GameObject p_gameObject, Scene p_scene)
+        {
+            RemoveRoot(p_gameObject);
+            p_gameObject.Scene = p_scene.Data;
+            p_scene.Data.Roots.Add(p_gameObject);
+        }
+
         public static AsyncOperation LoadSceneAsync(int p_buildIndex, LoadSceneMode p_mode = LoadSceneMode.Single) =>
             Load(s_build.First(x => x.Index == p_buildIndex), p_mode);
 
