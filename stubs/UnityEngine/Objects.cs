@@ -125,6 +125,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => Components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => Components.OfType<T>().ToArray();
 
         public T GetComponentInChildren<T>(bool p_includeInactive = false) => GetComponentsInChildren<T>(p_includeInactive).FirstOrDefault();
 
@@ -154,6 +155,7 @@ namespace UnityEngine
         public override string name { get => Owner.name; set => Owner.name = value; }
 
         public T GetComponent<T>() => Owner.GetComponent<T>();
+        public T[] GetComponents<T>() => Owner.GetComponents<T>();
         public T GetComponentInChildren<T>(bool p_includeInactive = false) => Owner.GetComponentInChildren<T>(p_includeInactive);
         public T[] GetComponentsInChildren<T>(bool p_includeInactive = false) => Owner.GetComponentsInChildren<T>(p_includeInactive);
     }

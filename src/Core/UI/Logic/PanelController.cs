@@ -15,6 +15,7 @@ namespace ElleLia.Core.UI.Logic
     public abstract class PanelController
     {
         private readonly CanvasGroup _canvasGroup;
+        private bool _visible;
 
         protected PanelController(ref PanelControllerBaseData p_baseData)
         {
@@ -34,7 +35,7 @@ namespace ElleLia.Core.UI.Logic
         public string Name => PanelReferences.name;
 
         /// <summary>
-        /// True from the start of showing until the end of hiding.
+        /// True from the end of showing until the end of hiding.
         /// </summary>
         public bool IsActive { get; private set; }
 
@@ -71,19 +72,23 @@ namespace ElleLia.Core.UI.Logic
         }
 
         /// <summary>
-        /// A panel already in the state asked for, and not fading, is left as it is; a fade that
-        /// runs is stopped and the panel turns toward the new state.
+        /// A panel already shown or showing is not shown again, nor one hidden or hiding hidden
+        /// again; forced, its fade ends at once. A fade the other way is stopped first.
         /// </summary>
         public void ShowHidePanel(bool p_show, float p_time, bool p_force = false)
         {
-            if (CurrentTween == null && p_show == IsActive)
+            if (p_show == _visible)
+            {
+                if (p_force)
+                    CurrentTween?.Kill(true);
                 return;
+            }
 
+            _visible = p_show;
             CurrentTween?.Kill();
             CurrentTween = null;
             if (p_show)
             {
-                IsActive = true;
                 PanelReferences.gameObject.SetActive(true);
                 PreActivationLogic();
             }
@@ -106,11 +111,11 @@ namespace ElleLia.Core.UI.Logic
 
         private void CompleteShowHide(bool p_show)
         {
+            IsActive = p_show;
             if (p_show)
                 ActivationLogic();
             else
             {
-                IsActive = false;
                 PanelReferences.gameObject.SetActive(false);
                 DeactivationLogic();
             }

@@ -214,7 +214,10 @@ namespace ElleLia.VF.Save.Logic
             catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
             {
                 Debug.LogError($"Failed to save the game to {p_slot.FilePath}: {exception.Message}");
+                // The saving screen is called back before the failure closes the panels.
+                p_onFinished?.Invoke();
                 OnFailedGameplaySave?.Invoke();
+                return;
             }
             p_onFinished?.Invoke();
         }
