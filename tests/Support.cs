@@ -17,7 +17,11 @@ namespace ElleLia.VF.UI.Tests
     /// </summary>
     internal static class Play
     {
-        public static string NewDataDirectory() => Directory.CreateTempSubdirectory("vf-ui-").FullName;
+        private static readonly string s_root = Path.Combine(Path.GetTempPath(), "vf-ui-tests-" + Environment.ProcessId);
+
+        static Play() => AppDomain.CurrentDomain.ProcessExit += (_, _) => Directory.Delete(s_root, true);
+
+        public static string NewDataDirectory() => Directory.CreateDirectory(Path.Combine(s_root, Guid.NewGuid().ToString("N"))).FullName;
 
         public static Game Start(string p_dataDirectory, params string[] p_commands)
         {
