@@ -137,17 +137,17 @@ namespace Host
         private PanelReferences OptionsPanel(Transform p_parent)
         {
             PanelReferences panel = Panel("Options_Panel (SubPanel)", p_parent, Asset<SubpanelUIControllerSchemeSO>("Subpanel_Scheme"));
-            Section(panel, "Options");
+            Section(panel, panel.transform, "Options");
             Text("Options_Text", panel.transform, "Volume 80%");
             return panel;
         }
 
         /// <summary>
-        /// A sub-panel's tab: its button and the selection mark of SubpanelUIController.
+        /// A sub-panel's tab under p_tabs: its button and the selection mark of SubpanelUIController.
         /// </summary>
-        private static void Section(PanelReferences p_panel, string p_label)
+        private static void Section(PanelReferences p_panel, Transform p_tabs, string p_label)
         {
-            RectTransform tab = Rect("Section_Tab", p_panel.transform);
+            RectTransform tab = Rect(p_label + "_Tab", p_tabs);
             Button("Button", tab, p_label);
             Add<Image>("Selection", tab);
             Elements(p_panel, Element(tab));
@@ -255,14 +255,15 @@ namespace Host
             Button("Back Button", elements, "<");
             Button("Next Button", elements, ">");
             Elements(panels, Element(elements));
+            RectTransform tabs = Rect("Tabs", elements);
             foreach (string name in new[] { "Settlers", "Resources", "Research", "Codex" })
             {
                 PanelReferences section = Panel(name + "_Section (SubPanel)", panels.transform, Asset<SubpanelUIControllerSchemeSO>("Subpanel_Scheme"));
-                Section(section, name);
+                Section(section, tabs, name);
                 Text(name + "_Text", section.transform, name + " of the village");
             }
             // Research is not in the demo: its tab is shown but can't be chosen.
-            panels.transform.Find("Research_Section (SubPanel)/Section_Tab/Button").GetComponent<Button>().interactable = false;
+            tabs.Find("Research_Tab/Button").GetComponent<Button>().interactable = false;
             var tooltip = Add<Tooltip>("Unavailable_In_Demo (Tooltip)", panels.transform);
             Text("Tooltip_Text", tooltip.transform, "Unavailable in the demo");
             tooltip.gameObject.SetActive(false);
