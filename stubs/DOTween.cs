@@ -23,8 +23,6 @@ namespace DG.Tweening
         internal Action<float> Apply;
         internal TweenCallback Completed;
 
-        public bool IsActive() => DOTween.Tweens.Contains(this);
-
         public void Kill(bool p_complete = false)
         {
             if (!DOTween.Tweens.Remove(this) || !p_complete)

@@ -8,7 +8,6 @@ namespace TMPro
 {
     public struct TMP_CharacterInfo
     {
-        public char character;
         public bool isVisible;
     }
 
@@ -39,7 +38,6 @@ namespace TMPro
                 for (int i = 0; i < _text.Length; i++)
                     info.characterInfo[i] = new TMP_CharacterInfo
                     {
-                        character = _text[i],
                         isVisible = (_capacity == 0 || i < _capacity) && !char.IsWhiteSpace(_text[i])
                     };
                 return info;

@@ -213,8 +213,6 @@ namespace UnityEngine
             p_parent?.Children.Add(this);
         }
 
-        public Transform GetChild(int p_index) => Children[p_index];
-
         /// <summary>Finds a direct child by name; a path "a/b" walks down the children.</summary>
         public Transform Find(string p_name)
         {
@@ -227,8 +225,6 @@ namespace UnityEngine
             }
             return current;
         }
-
-        public int GetSiblingIndex() => _parent?.Children.IndexOf(this) ?? 0;
 
         public void SetSiblingIndex(int p_index)
         {

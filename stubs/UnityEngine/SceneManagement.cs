@@ -22,9 +22,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData p_data) => Data = p_data;
 
         public string name => Data?.Name;
-        public int buildIndex => Data?.BuildIndex ?? -1;
         public bool isLoaded => Data != null && Data.IsLoaded;
-        public bool IsValid() => Data != null;
         public GameObject[] GetRootGameObjects() => Data?.Roots.ToArray() ?? Array.Empty<GameObject>();
     }
 
@@ -42,7 +40,6 @@ namespace UnityEngine.SceneManagement
         public static void AddToBuild(int p_buildIndex, string p_name, Action p_build) => s_build.Add((p_buildIndex, p_name, p_build));
 
         public static Scene GetSceneAt(int p_index) => new Scene(s_loaded[p_index]);
-        public static Scene GetActiveScene() => new Scene(s_active);
         public static Scene GetSceneByName(string p_name) => new Scene(s_loaded.FirstOrDefault(x => x.Name == p_name));
 
         public static bool SetActiveScene(Scene p_scene)

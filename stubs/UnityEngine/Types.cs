@@ -18,7 +18,6 @@ namespace UnityEngine
     public struct Vector3
     {
         public float x, y, z;
-        public Vector3(float p_x, float p_y, float p_z) { x = p_x; y = p_y; z = p_z; }
     }
 
     /// <summary>Holds a rotation as its Euler angles.</summary>
@@ -49,8 +48,6 @@ namespace UnityEngine
         public static float Abs(float p_value) => Math.Abs(p_value);
         public static float Cos(float p_value) => (float) Math.Cos(p_value);
         public static int RoundToInt(float p_value) => (int) Math.Round(p_value, MidpointRounding.ToEven);
-        public static float Clamp01(float p_value) => Math.Clamp(p_value, 0f, 1f);
-        public static float Lerp(float p_from, float p_to, float p_t) => p_from + (p_to - p_from) * Clamp01(p_t);
     }
 
     public static class Random
@@ -67,7 +64,6 @@ namespace UnityEngine
         public static readonly List<string> Lines = new List<string>();
 
         public static void Log(object p_message) => Write("[log] " + p_message);
-        public static void LogWarning(object p_message) => Write("[warning] " + p_message);
         public static void LogError(object p_message) => Write("[error] " + p_message);
         public static void LogException(Exception p_exception) => Write("[exception] " + p_exception);
 
@@ -80,7 +76,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime, unscaledDeltaTime, time, unscaledTime;
+        public static float deltaTime, unscaledDeltaTime;
         public static float timeScale = 1;
     }
 

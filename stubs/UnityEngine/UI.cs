@@ -33,7 +33,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction<T0>> _listeners = new List<UnityAction<T0>>();
 
         public void AddListener(UnityAction<T0> p_call) => _listeners.Add(p_call);
-        public void RemoveListener(UnityAction<T0> p_call) => _listeners.Remove(p_call);
 
         public void Invoke(T0 p_arg0)
         {
