@@ -118,9 +118,9 @@ namespace ElleLia.VF.UI.Tests
             Assert.False(game.Interactable("Save_Button#2"));
             game.Run("click Damaged_File");
             Assert.False(game.Interactable("Save_Button#2"));
-            DateTime before = File.GetLastWriteTimeUtc(manual);
+            string before = File.ReadAllText(manual);
             game.Run("click Title#4", "click Save_Button#2");
-            Assert.True(File.GetLastWriteTimeUtc(manual) > before);
+            Assert.NotEqual(before, File.ReadAllText(manual));
             Assert.Equal(new[] { "Manual", "Camp 1", "Autosave" }, Titles(game, "Save_Game_Panel (SubPanel)"));
 
             game.Run("click Title#2", "click Delete_Button");
