@@ -158,7 +158,13 @@ namespace Host
         private static void SaveSlot(SaveSlotUiReference p_slot)
         {
             Transform transform = p_slot.transform;
-            p_slot.Set("_selection", Obj("Selection", transform)).Set("_damagedFile", Obj("Damaged_File", transform)).Set("_verifying", Obj("Verifying", transform))
+            GameObject Mark(string p_name)
+            {
+                var mark = Add<Image>(p_name, transform);
+                mark.sprite = Sprite(p_name + "_Mark");
+                return mark.gameObject;
+            }
+            p_slot.Set("_selection", Mark("Selection")).Set("_damagedFile", Mark("Damaged_File")).Set("_verifying", Mark("Verifying"))
                   .Set("_title", Text("Title", transform)).Set("_day", Text("Day", transform))
                   .Set("_population", Text("Population", Obj("Population_Group", transform).transform))
                   .Set("_saveDate", Text("Save_Date", Obj("Date_Group", transform).transform))
