@@ -103,9 +103,10 @@ namespace Host
             return AllActive().Where(x => x.name == p_name).Skip(index - 1).FirstOrDefault();
         }
 
-        public T Scene<T>(string p_sceneName) where T : class =>
-            SceneManager.GetSceneByName(p_sceneName).GetRootGameObjects()
-                        .Select(x => x.GetComponent<SceneContainer>()).FirstOrDefault(x => x != null)?.GetElement<T>();
+        public T Scene<T>(string p_sceneName) where T : class => Container(SceneManager.GetSceneByName(p_sceneName))?.GetElement<T>();
+
+        private static SceneContainer Container(Scene p_scene) =>
+            p_scene.GetRootGameObjects().Select(x => x.GetComponent<SceneContainer>()).FirstOrDefault(x => x != null);
 
         private static IEnumerable<GameObject> AllActive()
         {
@@ -166,7 +167,7 @@ namespace Host
             bool acted = false;
             for (int i = 0; i < SceneManager.sceneCount; i++)
             {
-                var container = SceneManager.GetSceneAt(i).GetRootGameObjects().Select(x => x.GetComponent<SceneContainer>()).FirstOrDefault(x => x != null);
+                SceneContainer container = Container(SceneManager.GetSceneAt(i));
                 if (container != null && container.IsInitialized)
                     acted |= container.GetElement<InputSceneManager>(true).PerformAction(p_action);
             }
