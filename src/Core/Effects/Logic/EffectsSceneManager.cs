@@ -52,8 +52,6 @@ namespace ElleLia.Core.Effects.Logic
 
         public EffectsSceneManager(ISceneContainer p_container) : base(p_container) { }
 
-        public IReadOnlyList<EffectController> Effects => _effects;
-
         /// <summary>
         /// Adds the effect, or overrides the data of the one of that definition on the object.
         /// </summary>

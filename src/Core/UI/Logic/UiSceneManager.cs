@@ -31,8 +31,6 @@ namespace ElleLia.Core.UI.Logic
 
         public UiSceneManager(ISceneContainer p_container) : base(p_container) { }
 
-        public IReadOnlyList<PanelController> AllPanels => _allPanels;
-
         public void InitializeElement()
         {
             GameObject[] roots = ((Component) Container).gameObject.scene.GetRootGameObjects();

@@ -74,11 +74,6 @@ namespace ElleLia.VF.Save.Logic
         public bool HasSelectedSaveToLoad => _selectedSlot != null;
         public bool CanLoadLatestSlot => _slots.Count > 0 && _slots.All(x => !x.IsVerifying) && CanLoad(GetNewestSlot());
 
-        /// <summary>
-        /// The game data of the game played now: what a save writes when given none.
-        /// </summary>
-        public string CurrentGameData => _currentGame.GameData;
-
         public void InitializeElement()
         {
             Directory.CreateDirectory(SavesFolder);
