@@ -14,6 +14,9 @@ namespace ElleLia.VF.UI.Tests
             p_game.Find(p_group).transform.Cast<Transform>().Where(x => x.gameObject.activeSelf)
                   .Select(x => x.Find("Icon").GetComponent<Image>().sprite.name).ToArray();
 
+        private static string Symbol(Host.Game p_game) =>
+            p_game.Find("Symbol").GetComponent<Image>() is var symbol && symbol.enabled ? symbol.sprite.name : null;
+
         private static float Fill(Host.Game p_game) => p_game.Find("Fill").GetComponent<Image>().fillAmount;
 
         [Fact]
@@ -24,6 +27,7 @@ namespace ElleLia.VF.UI.Tests
             game.Run("effect add Hunger SettlerPositiveAffection", "effect add Cold SettlerNegativeAffection 0 nobody", "effect add Joy NoAffection");
 
             Assert.Equal(new[] { "Hunger_Positive_Icon" }, Icons(game, "Status_Group"));
+            Assert.Equal("Positive_Symbol", Symbol(game));
             Assert.Empty(Icons(game, "Timed_Group"));
         }
 
@@ -45,8 +49,11 @@ namespace ElleLia.VF.UI.Tests
         public void Override_UpdatesTheIconAndATimedFillFollowsProgressUntilMet()
         {
             Host.Game game = Play.InGame();
-            game.Run("effect add Hunger NoAffection", "effect add Hunger SettlerNegativeAffection");
+            game.Run("effect add Hunger NoAffection");
+            Assert.Null(Symbol(game));
+            game.Run("effect add Hunger SettlerNegativeAffection");
             Assert.Equal(new[] { "Hunger_Negative_Icon" }, Icons(game, "Status_Group"));
+            Assert.Equal("Negative_Symbol", Symbol(game));
 
             game.Run("effect add Sickness NoAffection 2", "wait 1");
             Assert.InRange(Fill(game), 0.4f, 0.6f);

@@ -177,26 +177,31 @@ namespace Host
         }
 
         /// <summary>
-        /// Stands in for the game's simulation: "effect add|override DEFINITION AFFECTION [SECONDS]
-        /// [GUID]" and "effect remove DEFINITION [GUID]", on the settler by default.
+        /// Stands in for the game's simulation: "effect remove DEFINITION [GUID]" removes, and any other
+        /// first word, e.g. "effect add DEFINITION [AFFECTION] [SECONDS] [GUID]", adds, overriding an
+        /// effect already on that definition; on the settler by default.
         /// </summary>
         private bool Effect(string[] p_words)
         {
             var effects = Scene<EffectsSceneManager>("Gameplay");
             EffectDefinitionSO definition = p_words.Length > 1 ? _scenes.Definitions.FirstOrDefault(x => x.name == p_words[1]) : null;
-            if (effects == null || definition == null)
+            var affection = AffectionType.NoAffection;
+            float seconds = 0;
+            bool isRemove = p_words.Length > 0 && p_words[0] == "remove";
+            if (effects == null || definition == null || !isRemove
+                && (p_words.Length > 2 && !(Enum.TryParse(p_words[2], out affection) && Enum.IsDefined(affection))
+                    || p_words.Length > 3 && !float.TryParse(p_words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)))
             {
-                _output.WriteLine(effects == null ? "no gameplay scene" : "usage: effect add|override|remove DEFINITION [AFFECTION] [SECONDS] [GUID]");
+                _output.WriteLine(effects == null ? "no gameplay scene" : "usage: effect add DEFINITION [AFFECTION] [SECONDS] [GUID] | effect remove DEFINITION [GUID]");
                 return false;
             }
             var guids = Scene<IGuidSceneManager>("Gameplay");
-            string guid = p_words.Length > 2 && p_words[0] == "remove" ? p_words[2] : p_words.Length > 4 ? p_words[4] : Scenes.SettlerGuid;
+            string guid = p_words.Length > 2 && isRemove ? p_words[2] : p_words.Length > 4 ? p_words[4] : Scenes.SettlerGuid;
             GameObject target = guids.ResolveGuid(guid) ?? new GameObject(guid);
-            if (p_words[0] == "remove")
+            if (isRemove)
                 return effects.RemoveEffect(definition, target);
-            var affection = Enum.Parse<AffectionType>(p_words.Length > 2 ? p_words[2] : nameof(AffectionType.NoAffection));
-            IEffectCondition[] conditions = p_words.Length > 3 && float.Parse(p_words[3], CultureInfo.InvariantCulture) > 0
-                ? new IEffectCondition[] { new TimedCondition(float.Parse(p_words[3], CultureInfo.InvariantCulture)) }
+            IEffectCondition[] conditions = seconds > 0
+                ? new IEffectCondition[] { new TimedCondition(seconds) }
                 : Array.Empty<IEffectCondition>();
             effects.AddEffect(definition, new EffectData(target, affection, conditions));
             Engine.Frame(FrameTime);

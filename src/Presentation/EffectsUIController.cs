@@ -69,6 +69,7 @@ namespace ElleLia.VF.UI.Presentation
             _data = p_data;
             
             SetIcon();
+            SetSymbol(p_symbol);
         }
 
         /// <summary>
@@ -79,6 +80,7 @@ namespace ElleLia.VF.UI.Presentation
         {
             _data = p_data;
             SetIcon();
+            SetSymbol(p_symbol);
         } 
 
         private void SetIcon()
@@ -99,7 +101,8 @@ namespace ElleLia.VF.UI.Presentation
 
         private void SetSymbol(Sprite p_symbol)
         {
-            
+            _symbol.sprite = p_symbol;
+            _symbol.enabled = p_symbol != null;
         }
     }
     
