@@ -268,8 +268,10 @@ namespace Host
                 Section(section, tabs, name);
                 Text(name + "_Text", section.transform, name + " of the village");
             }
-            // Research is not in the demo: its tab is shown but can't be chosen.
+            // Research is not in the demo, and Codex, the last sub-panel, is no section of
+            // PlayerPanelsUIController: their tabs are shown but can't be chosen.
             tabs.Find("Research_Tab/Button").GetComponent<Button>().interactable = false;
+            tabs.Find("Codex_Tab/Button").GetComponent<Button>().interactable = false;
             var tooltip = Add<Tooltip>("Unavailable_In_Demo (Tooltip)", panels.transform);
             Text("Tooltip_Text", tooltip.transform, "Unavailable in the demo");
             tooltip.gameObject.SetActive(false);
