@@ -7,8 +7,7 @@ namespace Steamworks
 {
     public enum EActivateGameOverlayToWebPageMode
     {
-        k_EActivateGameOverlayToWebPageMode_Default = 0,
-        k_EActivateGameOverlayToWebPageMode_Modal = 1
+        k_EActivateGameOverlayToWebPageMode_Default = 0
     }
 
     public static class SteamManager

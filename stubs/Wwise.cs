@@ -13,16 +13,12 @@ namespace AK.Wwise
 
         [SerializeField] private string _name = string.Empty;
 
-        public Event() { }
         public Event(string p_name) => _name = p_name;
 
-        public string Name => _name;
-
-        public uint Post(GameObject p_gameObject)
+        public void Post(GameObject p_gameObject)
         {
             Posted.Add((_name, p_gameObject));
             Debug.Write($"[sound] {_name} on {p_gameObject.name}");
-            return (uint) Posted.Count;
         }
     }
 }

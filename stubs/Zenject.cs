@@ -10,11 +10,6 @@ using UnityEngine.Events;
 
 namespace Zenject
 {
-    public class ZenjectException : Exception
-    {
-        public ZenjectException(string p_message) : base(p_message) { }
-    }
-
     public class DiContainer
     {
         private readonly List<ConcreteBinder> _bindings = new List<ConcreteBinder>();
@@ -35,7 +30,7 @@ namespace Zenject
         public object Resolve(Type p_contract)
         {
             ConcreteBinder binding = _bindings.FirstOrDefault(x => x.Contracts.Contains(p_contract))
-                                     ?? throw new ZenjectException($"Unable to resolve '{p_contract.Name}'.");
+                                     ?? throw new InvalidOperationException($"Unable to resolve '{p_contract.Name}'.");
             return binding.GetInstance();
         }
 

@@ -32,6 +32,8 @@ namespace Host
         private readonly GameObject _loadingCanvasPrefab;
         private readonly EffectUIPrefab _effectIconPrefab;
         private readonly TimeEffectUIPrefab _timeEffectIconPrefab;
+        private readonly EffectsUIDatabaseSO _effectsDatabase;
+        private readonly UrlLinkDatabaseSO _links;
 
         public Scenes()
         {
@@ -44,16 +46,14 @@ namespace Host
             ((TimeEffectUIPrefab) EffectIcon(_timeEffectIconPrefab)).Fill = Add<Image>("Fill", _timeEffectIconPrefab.transform);
 
             Definitions = new[] { Definition("Hunger", 1), Definition("Cold", 2), Definition("Sickness", 3), Definition("Joy", 4) };
-            EffectsDatabase = Asset<EffectsUIDatabaseSO>("Effects_UI_Database")
+            _effectsDatabase = Asset<EffectsUIDatabaseSO>("Effects_UI_Database")
                 .Set("_positiveIcon", Sprite("Positive_Symbol")).Set("_negativeIcon", Sprite("Negative_Symbol"));
-            EffectsDatabase.Elements = new[] { Config(Definitions[0], true), Config(Definitions[1], false), Config(Definitions[2], false) };
-            Links = Asset<UrlLinkDatabaseSO>("Url_Database");
-            Links.Elements = new[] { Asset<UrlLinkDefinitionSO>("Discord_LinkSO").Set("_url", "https://discord.example/village") };
+            _effectsDatabase.Elements = new[] { Config(Definitions[0], true), Config(Definitions[1], false), Config(Definitions[2], false) };
+            _links = Asset<UrlLinkDatabaseSO>("Url_Database");
+            _links.Elements = new[] { Asset<UrlLinkDefinitionSO>("Discord_LinkSO").Set("_url", "https://discord.example/village") };
         }
 
         public EffectDefinitionSO[] Definitions { get; }
-        public EffectsUIDatabaseSO EffectsDatabase { get; }
-        public UrlLinkDatabaseSO Links { get; }
 
         public void Register()
         {
@@ -67,7 +67,7 @@ namespace Host
         {
             Obj("Project").AddComponent<ProjectContainer>()
                 .Set("_installers", new ScriptableObjectInstaller[] { Asset<CoreProjectInstallerSO>("Core_Project_Installer"), Asset<SaveProjectInstallerSO>("Save_Project_Installer") })
-                .Set("_databases", new ScriptableObject[] { EffectsDatabase, Links });
+                .Set("_databases", new ScriptableObject[] { _effectsDatabase, _links });
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Host
             foreach (string name in new[] { "Start_Button", "LoadGame_Button", "Options_Button", "Credits_Button", "Exit_Button" })
                 Button(name, elements);
             Button discord = Button("Discord_Button", elements, "Discord");
-            discord.gameObject.AddComponent<UrlButtonHandler>().Set("_link", Links.Elements[0]).Set("_button", discord).Set("_sfx", new WwiseEvent("UI_Link"));
+            discord.gameObject.AddComponent<UrlButtonHandler>().Set("_link", _links.Elements[0]).Set("_button", discord).Set("_sfx", new WwiseEvent("UI_Link"));
             Add<CanvasGroup>("Fader", elements);
             Add<Image>("Background_Shade", elements);
             RectTransform subpanels = Rect("Subpanels", menu.transform, 400, 600);

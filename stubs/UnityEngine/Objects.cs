@@ -15,8 +15,6 @@ namespace UnityEngine
 
         public virtual string name { get => _name; set => _name = value; }
 
-        public override string ToString() => name;
-
         /// <summary>
         /// Clones the GameObject tree of the original under the parent (or into the scene being
         /// built or the active scene), remapping references that point inside the tree.
@@ -45,7 +43,7 @@ namespace UnityEngine
                 case GameObject gameObject:
                     Engine.Deactivate(gameObject);
                     if (gameObject.transform.parent != null)
-                        gameObject.transform.SetParent(null, false);
+                        gameObject.transform.SetParent(null);
                     SceneManager.RemoveRoot(gameObject);
                     gameObject.Destroyed = true;
                     break;
@@ -70,8 +68,6 @@ namespace UnityEngine
         [NonSerialized] internal SceneData Scene;
         [NonSerialized] internal bool Destroyed;
         private bool _activeSelf = true;
-
-        public GameObject() : this("New Game Object") { }
 
         /// <summary>A new object lands in the scene being built, else in the active scene.</summary>
         public GameObject(string p_name, params Type[] p_components)
@@ -127,7 +123,7 @@ namespace UnityEngine
         public T GetComponent<T>() => Components.OfType<T>().FirstOrDefault();
         public T[] GetComponents<T>() => Components.OfType<T>().ToArray();
 
-        public T GetComponentInChildren<T>(bool p_includeInactive = false) => GetComponentsInChildren<T>(p_includeInactive).FirstOrDefault();
+        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
 
         public T[] GetComponentsInChildren<T>(bool p_includeInactive = false)
         {
@@ -156,8 +152,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() => Owner.GetComponent<T>();
         public T[] GetComponents<T>() => Owner.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool p_includeInactive = false) => Owner.GetComponentInChildren<T>(p_includeInactive);
-        public T[] GetComponentsInChildren<T>(bool p_includeInactive = false) => Owner.GetComponentsInChildren<T>(p_includeInactive);
+        public T GetComponentInChildren<T>() => Owner.GetComponentInChildren<T>();
     }
 
     public class Behaviour : Component
@@ -198,12 +193,12 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Transform> Children = new List<Transform>();
         private Quaternion _rotation;
 
-        public Transform parent { get => _parent; set => SetParent(value); }
+        public Transform parent => _parent;
         public int childCount => Children.Count;
-        public Vector3 eulerAngles { get => _rotation.eulerAngles; set => _rotation = Quaternion.Euler(value); }
-        public Quaternion rotation { get => _rotation; set => _rotation = value; }
+        public Vector3 eulerAngles => _rotation.eulerAngles;
+        public Quaternion rotation { set => _rotation = value; }
 
-        public void SetParent(Transform p_parent, bool p_worldPositionStays = true)
+        public void SetParent(Transform p_parent)
         {
             if (_parent == null)
                 SceneManager.RemoveRoot(gameObject);
@@ -244,6 +239,6 @@ namespace UnityEngine
     {
         public Vector2 anchoredPosition { get; set; }
         public Vector2 sizeDelta { get; set; }
-        public Rect rect => new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y);
+        public Rect rect => new Rect { height = sizeDelta.y };
     }
 }

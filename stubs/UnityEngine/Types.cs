@@ -11,13 +11,17 @@ namespace UnityEngine
     public struct Vector2
     {
         public float x, y;
-        public Vector2(float p_x, float p_y) { x = p_x; y = p_y; }
-        public override string ToString() => $"({x:0.##}, {y:0.##})";
+
+        public Vector2(float p_x, float p_y)
+        {
+            x = p_x;
+            y = p_y;
+        }
     }
 
     public struct Vector3
     {
-        public float x, y, z;
+        public float y;
     }
 
     /// <summary>Holds a rotation as its Euler angles.</summary>
@@ -29,17 +33,23 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x, y, width, height;
-        public Rect(float p_x, float p_y, float p_width, float p_height) { x = p_x; y = p_y; width = p_width; height = p_height; }
+        public float height;
     }
 
     public struct Color
     {
         public float r, g, b, a;
-        public Color(float p_r, float p_g, float p_b, float p_a = 1) { r = p_r; g = p_g; b = p_b; a = p_a; }
+
+        public Color(float p_r, float p_g, float p_b, float p_a = 1)
+        {
+            r = p_r;
+            g = p_g;
+            b = p_b;
+            a = p_a;
+        }
+
         public static Color white => new Color(1, 1, 1);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-        public override string ToString() => this.Equals(white) ? "white" : this.Equals(gray) ? "gray" : $"RGBA({r}, {g}, {b}, {a})";
     }
 
     public static class Mathf
@@ -60,18 +70,11 @@ namespace UnityEngine
 
     public static class Debug
     {
-        /// <summary>Every line logged, in order.</summary>
-        public static readonly List<string> Lines = new List<string>();
-
         public static void Log(object p_message) => Write("[log] " + p_message);
         public static void LogError(object p_message) => Write("[error] " + p_message);
         public static void LogException(Exception p_exception) => Write("[exception] " + p_exception);
 
-        internal static void Write(string p_line)
-        {
-            Lines.Add(p_line);
-            Console.WriteLine(p_line);
-        }
+        internal static void Write(string p_line) => Console.WriteLine(p_line);
     }
 
     public static class Time
@@ -109,12 +112,9 @@ namespace UnityEngine
         }
     }
 
-    public enum CursorLockMode { None, Locked, Confined }
-
     public static class Cursor
     {
         public static bool visible = true;
-        public static CursorLockMode lockState;
     }
 
     public class Camera : Behaviour

@@ -28,7 +28,6 @@ namespace ElleLia.Core.Effects.Data
     /// </summary>
     public interface IEffectCondition
     {
-        bool IsMet { get; }
     }
 
     /// <summary>

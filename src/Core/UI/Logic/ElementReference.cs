@@ -17,8 +17,6 @@ namespace ElleLia.Core.UI.Logic
         [SerializeField] private GameObject _prefab;
         [NonSerialized] private List<RectTransform> _runtimeElements = new List<RectTransform>();
 
-        public ElementReference() { }
-
         public ElementReference(RectTransform p_transform, GameObject p_prefab = null)
         {
             _transform = p_transform;

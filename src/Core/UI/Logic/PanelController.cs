@@ -49,11 +49,7 @@ namespace ElleLia.Core.UI.Logic
         /// </summary>
         public event Action<bool> OnSetActive;
 
-        public static void SetCursorAvailability(bool p_available)
-        {
-            Cursor.visible = p_available;
-            Cursor.lockState = p_available ? CursorLockMode.None : CursorLockMode.Locked;
-        }
+        public static void SetCursorAvailability(bool p_available) => Cursor.visible = p_available;
 
         public virtual void OnStart() { }
         public virtual void OnUpdate() { }

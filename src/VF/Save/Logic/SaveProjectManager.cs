@@ -70,7 +70,6 @@ namespace ElleLia.VF.Save.Logic
         public static string SavesFolder => Path.Combine(Application.persistentDataPath, "Saves");
 
         public bool GameIsLoaded { get; set; }
-        public bool IsLoading { get; private set; }
         public bool HasSelectedSaveToLoad => _selectedSlot != null;
         public bool CanLoadLatestSlot => _slots.Count > 0 && _slots.All(x => !x.IsVerifying) && CanLoad(GetNewestSlot());
 
@@ -112,7 +111,7 @@ namespace ElleLia.VF.Save.Logic
 
         public SaveSlot GetNewestSlot() => _slots.OrderByDescending(x => x.SaveUtcTime).FirstOrDefault();
 
-        public SaveSlot GetDummySlot() => ToSlot(_currentGame, null);
+        public SaveSlot GetDummySlot() => ToSlot(_currentGame);
 
         public bool SelectSlotToLoadGame(SaveSlot p_slot)
         {
@@ -174,12 +173,11 @@ namespace ElleLia.VF.Save.Logic
         /// </summary>
         public void BeginLoading()
         {
-            IsLoading = true;
             if (!GameIsLoaded && !HasSelectedSaveToLoad)
                 _currentGame = NewGame();
         }
 
-        public void EndLoading() => IsLoading = false;
+        public void EndLoading() { }
 
         private static SaveFile NewGame() => new SaveFile { SaveName = "New Game", Day = 1 };
 
@@ -256,9 +254,9 @@ namespace ElleLia.VF.Save.Logic
             p_slot.IsLoaded = true;
         }
 
-        private static SaveSlot ToSlot(SaveFile p_file, string p_path)
+        private static SaveSlot ToSlot(SaveFile p_file)
         {
-            var slot = new SaveSlot { FilePath = p_path };
+            var slot = new SaveSlot();
             Fill(slot, p_file);
             slot.SaveUtcTime = DateTime.UtcNow.Ticks;
             slot.GameVersion = Application.version;
