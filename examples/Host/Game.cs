@@ -188,9 +188,9 @@ namespace Host
             var affection = AffectionType.NoAffection;
             float seconds = 0;
             bool isRemove = p_words.Length > 0 && p_words[0] == "remove";
-            if (effects == null || definition == null || !isRemove
-                && (p_words.Length > 2 && !(Enum.TryParse(p_words[2], out affection) && Enum.IsDefined(affection))
-                    || p_words.Length > 3 && !float.TryParse(p_words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)))
+            bool affectionKnown = isRemove || p_words.Length <= 2 || Enum.TryParse(p_words[2], out affection) && Enum.IsDefined(affection);
+            bool secondsKnown = isRemove || p_words.Length <= 3 || float.TryParse(p_words[3], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds);
+            if (effects == null || definition == null || !affectionKnown || !secondsKnown)
             {
                 _output.WriteLine(effects == null ? "no gameplay scene" : "usage: effect add DEFINITION [AFFECTION] [SECONDS] [GUID] | effect remove DEFINITION [GUID]");
                 return false;
