@@ -32,17 +32,18 @@ namespace ElleLia.VF.UI.Tests
         }
 
         [Fact]
-        public void EffectsPastTheLimit_WaitInAQueueUntilAShownOneIsRemoved()
+        public void EffectsPastTheirGroupsLimit_WaitInAQueueUntilAShownOneIsRemoved()
         {
             Host.Game game = Play.InGame();
             game.Run("effect add Hunger NoAffection", "effect add Cold NoAffection", "effect add Sickness NoAffection");
-            Assert.Equal(new[] { "Hunger_Icon", "Cold_Icon" }, Icons(game, "Status_Group"));
-            Assert.Empty(Icons(game, "Timed_Group"));
+            Assert.Equal(new[] { "Hunger_Icon" }, Icons(game, "Status_Group"));
+            Assert.Equal(new[] { "Sickness_Icon" }, Icons(game, "Timed_Group"));
 
             game.Run("effect remove Hunger");
-
             Assert.Equal(new[] { "Cold_Icon" }, Icons(game, "Status_Group"));
-            Assert.Equal(new[] { "Sickness_Icon" }, Icons(game, "Timed_Group"));
+
+            game.Run("effect add Hunger NoAffection", "effect remove Hunger", "effect remove Cold");
+            Assert.Empty(Icons(game, "Status_Group"));
         }
 
         [Fact]
@@ -60,6 +61,8 @@ namespace ElleLia.VF.UI.Tests
             game.Run("wait 1.5");
             Assert.Equal(1, Fill(game));
             game.Run("effect add Sickness NoAffection 10");
+            Assert.InRange(Fill(game), 0f, 0.05f);
+            game.Run("effect add Sickness NoAffection");
             Assert.InRange(Fill(game), 0f, 0.05f);
         }
 
@@ -84,7 +87,7 @@ namespace ElleLia.VF.UI.Tests
             string data = Play.NewDataDirectory();
             Play.WriteSlot(data, "a", "Camp", 2, System.DateTime.UtcNow);
             Host.Game game = Play.InGame(data);
-            game.Run("effect add Hunger NoAffection", "effect add Sickness NoAffection 5");
+            game.Run("effect add Hunger NoAffection", "effect add Cold NoAffection", "effect add Sickness NoAffection 5");
             var save = ProjectContainer.Instance.GetElement<ISaveProjectManager>();
 
             Assert.True(save.SelectNewestSlotToLoadGame());

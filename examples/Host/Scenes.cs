@@ -281,7 +281,7 @@ namespace Host
         {
             var groups = new[]
             {
-                new EffectUIGroupData { GroupName = "Status_Group", MaxEffectsDisplayed = 2, Prefab = _effectIconPrefab, GroupDefinitions = new[] { Definitions[0], Definitions[1] } },
+                new EffectUIGroupData { GroupName = "Status_Group", MaxEffectsDisplayed = 1, Prefab = _effectIconPrefab, GroupDefinitions = new[] { Definitions[0], Definitions[1] } },
                 new EffectUIGroupData { GroupName = "Timed_Group", MaxEffectsDisplayed = 2, Prefab = _timeEffectIconPrefab, GroupDefinitions = new[] { Definitions[2] } }
             };
             PanelReferences panel = Panel("Effects_Panel (SubPanel)", p_hud, Asset<EffectsUIControllerSchemeSO>("Effects_Scheme")

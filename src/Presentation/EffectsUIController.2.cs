@@ -125,9 +125,9 @@ namespace ElleLia.VF.UI.Presentation
                 return;
             }
 
-            // The limit is checked against all shown effects across groups, not just this group,
-            // and excess effects wait in a queue.
-            if (_displayedEffects.Count >= group.MaxEffectsDisplayed)
+            // The limit is checked against the effects shown in this group, and excess effects
+            // wait in a queue.
+            if (_displayedEffects.Count(x => group.Pool.Contains(x.Item2)) >= group.MaxEffectsDisplayed)
             {
                 _effectsQueue.Enqueue(p_args);
                 return;
@@ -186,26 +186,33 @@ namespace ElleLia.VF.UI.Presentation
         
         /// <summary>
         /// Only the first shown icon with the same definition ID is removed; others with that ID
-        /// stay.
+        /// stay. An effect not shown is removed from the queue instead.
         /// </summary>
         private void RemoveEffect(IEffectDefinition p_definition)
         {
+            bool removed = false;
             for (int i = 0; i < _displayedEffects.Count; i++)
             {
                 if (_displayedEffects[i].Item2.Config.Definition.ElementID.Value == p_definition.ElementID.Value)
                 {
                     _displayedEffects[i].Item2.gameObject.SetActive(false);
                     _displayedEffects.RemoveAt(i);
+                    removed = true;
                     break;
                 }
             }
 
-            // One queued effect fills the freed place; AddEffectHandler sorts again, so the sort
-            // here is skipped.
-            if (_effectsQueue.TryDequeue(out var args))
+            // Each queued effect is offered again in its turn, so one whose group now has room is
+            // shown and the others keep their order in the queue.
+            for (int i = _effectsQueue.Count; i > 0; i--)
             {
+                var args = _effectsQueue.Dequeue();
+                if (!removed && args.Controller.Definition.ElementID.Value == p_definition.ElementID.Value)
+                {
+                    removed = true;
+                    continue;
+                }
                 AddEffectHandler(args);
-                return;
             }
             OrderEffects();
         }
@@ -242,8 +249,9 @@ namespace ElleLia.VF.UI.Presentation
 
         private void RemoveAllEffects()
         {
-            // Walks backwards because each removal shrinks the list, and may pull in a queued
-            // effect instead.
+            // The queue is emptied first, so no waiting effect takes a freed place; the walk is
+            // backwards because each removal shrinks the list.
+            _effectsQueue.Clear();
             for (int i = _displayedEffects.Count - 1; i >= 0; i--)
             {
                 RemoveEffect(_displayedEffects[i].Item2.Config.Definition);

@@ -133,8 +133,9 @@ namespace ElleLia.VF.UI.Presentation
             Fill.sprite = _config.Icon;
             Subscribe();
             // Sets the fill straight away; otherwise it would show the previous effect's progress
-            // until the next OnProcess.
-            UpdateFill();
+            // until the next OnProcess. Data without a progress condition keeps the fill it has.
+            if (_progressCondition != null)
+                UpdateFill();
         }
 
         private void Subscribe()
@@ -156,6 +157,12 @@ namespace ElleLia.VF.UI.Presentation
                     break;
                 }
             }
+        }
+
+        private void OnDestroy()
+        {
+            // A destroyed icon lets go of a condition that is still running.
+            Unsubscribe();
         }
 
         private void UpdateFill()
