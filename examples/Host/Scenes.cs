@@ -71,16 +71,14 @@ namespace Host
         }
 
         /// <summary>
-        /// The scene's context, with its EventSystem under the same root as the loading screen
-        /// looks for them, and the main camera.
+        /// The scene's context, the main camera and the EventSystem, each a root of its own.
         /// </summary>
         private static void Context(bool p_eventSystem, params ScriptableObjectInstaller[] p_installers)
         {
-            GameObject context = Obj("SceneContext");
-            if (p_eventSystem)
-                Obj("EventSystem", context.transform, typeof(EventSystem));
-            context.AddComponent<SceneContext>().Set("_scriptableObjectInstallers", p_installers);
+            Obj("SceneContext").AddComponent<SceneContext>().Set("_scriptableObjectInstallers", p_installers);
             Obj("Main Camera", null, typeof(Camera));
+            if (p_eventSystem)
+                Obj("EventSystem", null, typeof(EventSystem));
         }
 
         private void BuildMainMenu()

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ElleLia.Core.Architecture.Data;
 using ElleLia.Core.Architecture.Logic;
 using ElleLia.Core.Audio.Logic;
@@ -120,6 +121,8 @@ namespace ElleLia.VF.UI.Presentation
                     {
                         _saveManager.EndLoading();
                         OnLoadingExit();
+                        // The scene unloads over the next frames, and the exit runs only once.
+                        SetStatus(LoadingSceneStatus.IDLE);
                     }
                     break;
             }
@@ -137,11 +140,14 @@ namespace ElleLia.VF.UI.Presentation
         {
             SetStatus(LoadingSceneStatus.WAITING_FOR_USER_COMPLETE);
 
-            // Each call adds another handler and it is never removed.
-            _inputManager.UiInputLayout.CompleteLoading.OnPerformed += () =>
-            {
-                SetStatus(LoadingSceneStatus.UNLOADING);
-            };
+            // The handler removes itself on the first press, so later presses change nothing.
+            _inputManager.UiInputLayout.CompleteLoading.OnPerformed += CompleteLoadingHandler;
+        }
+
+        private void CompleteLoadingHandler()
+        {
+            _inputManager.UiInputLayout.CompleteLoading.OnPerformed -= CompleteLoadingHandler;
+            SetStatus(LoadingSceneStatus.UNLOADING);
         }
 
         private void OnLoadingExit()
@@ -225,12 +231,13 @@ namespace ElleLia.VF.UI.Presentation
         }
         private void TryResolveSceneContext()
         {
-            // Each root disables its EventSystem if it has one, and the first root with a
-            // SceneContext ends the search.
+            // The scene's EventSystem, on whichever root it stands, is disabled, and the first root
+            // with a SceneContext ends the search.
             foreach (GameObject root in SceneManager.GetSceneByName(_refs.GameplayScene).GetRootGameObjects())
             {
                 _buildSceneContext = root.GetComponentInChildren<SceneContext>();
-                _buildEventSystem = root.GetComponentInChildren<EventSystem>();
+                _buildEventSystem = SceneManager.GetSceneByName(_refs.GameplayScene).GetRootGameObjects()
+                    .Select(x => x.GetComponentInChildren<EventSystem>()).FirstOrDefault(x => x != null);
                 if (_buildEventSystem != null && _buildEventSystem.enabled)
                     _buildEventSystem.enabled = false;
                 if (_buildSceneContext != null)
