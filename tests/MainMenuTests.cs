@@ -47,6 +47,10 @@ namespace ElleLia.VF.UI.Tests
             Assert.False(load.IsActive);
             Assert.True(options.IsActive);
             Assert.Equal(0, Subpanels(game).anchoredPosition.x);
+
+            game.Run("click Options_Button", "wait 0.2", "click LoadGame_Button", "wait 1");
+            Assert.False(options.IsActive);
+            Assert.True(load.IsActive);
         }
 
         [Fact]

@@ -191,11 +191,11 @@ namespace ElleLia.VF.UI.Presentation
             if ( canvasGroup != null )
                 canvasGroup.alpha = 1;
 
+            // Completes a running slide first, so an interrupted hide still deactivates its panel,
+            // before the panel shown here is activated.
+            _subpanelsTransform.DOKill( true );
             p_subpanel.ShowHidePanel( true, true );
             _backgroundShade.DOFade( 0.45f, 0.5f );
-            // Kills without completing, so an interrupted hide never fires its callback and never
-            // deactivates the panel being shown.
-            _subpanelsTransform.DOKill();
             return _subpanelsTransform.DOAnchorPosX( 0, 0.5f ).SetEase( Ease.OutQuad ).SetUpdate( true ).Play();
         }
     }
