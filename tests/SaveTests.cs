@@ -42,6 +42,11 @@ namespace ElleLia.VF.UI.Tests
             var verifying = UnityEngine.Object.Instantiate(game.Find("Save_Slot(Clone)").GetComponent<SaveSlotUiReference>());
             verifying.SetSlot(new SaveSlot { IsVerifying = true });
             Assert.True(verifying.transform.Find("Verifying").gameObject.activeSelf);
+            verifying.SaveSlot.IsVerifying = false;
+            verifying.SaveSlot.IsLoaded = true;
+            verifying.RefreshSlotData();
+            Assert.False(verifying.transform.Find("Verifying").gameObject.activeSelf);
+            Assert.True(verifying.transform.Find("Title").gameObject.activeSelf);
 
             game.Run("click Obsolete_Save");
             Assert.False(game.Interactable("Load_Button"));
@@ -102,6 +107,8 @@ namespace ElleLia.VF.UI.Tests
             Assert.Equal(new[] { "New Game", "1" }, new[] { game.Text("Title"), game.Text("Day") });
 
             game.Run("click New_Save_Slot", "type Save_Name_Input  !?");
+            Assert.False(game.Interactable("Save_Button#2"));
+            game.Run("click Title#2", "click New_Save_Slot");
             Assert.False(game.Interactable("Save_Button#2"));
             game.Run("type Save_Name_Input Camp 1");
             Assert.True(game.Interactable("Save_Button#2"));

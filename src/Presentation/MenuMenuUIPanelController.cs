@@ -116,11 +116,12 @@ namespace ElleLia.VF.UI.Presentation
 
         private void ContinueGame()
         {
-            _sfxCollection.SelectButtonSFX?.Post(_currentCamera.gameObject);
             // Checks again at click time, and the game only starts if selecting the newest slot
-            // succeeds.
+            // succeeds; StartGame posts the select sound, so it is posted here only otherwise.
             if (_saveManager.CanLoadLatestSlot && _saveManager.SelectNewestSlotToLoadGame())
                 StartGame();
+            else
+                _sfxCollection.SelectButtonSFX?.Post(_currentCamera.gameObject);
         }
 
         private void StartNewNewGame()

@@ -63,7 +63,7 @@ namespace ElleLia.VF.UI.Presentation
 
         public override void PreDeactivationLogic()
         {
-            base.DeactivationLogic();
+            base.PreDeactivationLogic();
             
             _inputSceneManager.EnableInput();
             PanelController.SetCursorAvailability( false );

@@ -208,9 +208,8 @@ namespace ElleLia.VF.UI.Presentation
             _selectedSlot = null;
             _selectedUiSlot = p_newSaveSlotUi;
 
-            // Weaker than the typing check: a name of only spaces enables Save here until the text
-            // changes.
-            _saveButton.interactable = !string.IsNullOrEmpty( p_newSaveSlotUi.SaveNameInput.text );
+            // The same rule as the typing check: the name needs at least one letter or digit.
+            _saveButton.interactable = !string.IsNullOrEmpty( p_newSaveSlotUi.SaveNameInput.text ) && p_newSaveSlotUi.SaveNameInput.text.Any( char.IsLetterOrDigit );
             _deleteButton.interactable = false;
         }
     }

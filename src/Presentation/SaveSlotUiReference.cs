@@ -109,6 +109,14 @@ namespace ElleLia.VF.UI.Presentation
                 return;
             }
 
+            // The fields a damaged or verifying state hid are shown again, and its marks hidden.
+            _damagedFile.SetActive(false);
+            _verifying.SetActive(false);
+            _title.gameObject.SetActive(true);
+            _day.gameObject.SetActive(true);
+            _population.transform.parent.gameObject.SetActive(true);
+            _saveDate.transform.parent.gameObject.SetActive(true);
+
             if (_saveSlot.Obsolete)
             {
                 _obsoleteSave.gameObject.SetActive(true);
@@ -148,8 +156,7 @@ namespace ElleLia.VF.UI.Presentation
             // too.
             _population.transform.parent.gameObject.SetActive(false);
             _saveDate.transform.parent.gameObject.SetActive(false);
-            // These state methods hide fields but never reactivate them, so the loaded branch of
-            // RefreshSlotData does not restore them.
+            // The loaded branch of RefreshSlotData shows these fields again.
             _obsoleteSave.gameObject.SetActive(false);
         }
 
