@@ -1,3 +1,4 @@
+using System.Linq;
 using TMPro;
 using UnityEngine;
 
@@ -28,8 +29,11 @@ namespace ElleLia.VF.UI
             if (_textElement.isTextTruncated)
             {
                 // Cuts two visible characters short before adding the ellipsis, e.g. 40 visible
-                // characters keep the first 38 and become 41 with "...".
-                _textElement.text = _textElement.text.Remove(GetVisibleCharacterCount()-2);
+                // characters keep the first 38 and become 41 with "...". The cut is made where the
+                // first dropped glyph stands in the text, so spaces and tags before it are kept.
+                TMP_TextInfo textInfo = _textElement.textInfo;
+                _textElement.text = _textElement.text.Remove(textInfo.characterInfo.Take(textInfo.characterCount)
+                    .Where(x => x.isVisible).ElementAt(GetVisibleCharacterCount()-2).index);
                 _textElement.text += "...";
             }
         }

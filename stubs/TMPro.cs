@@ -9,6 +9,8 @@ namespace TMPro
     public struct TMP_CharacterInfo
     {
         public bool isVisible;
+        /// <summary>Where the character stands in the text.</summary>
+        public int index;
     }
 
     public class TMP_TextInfo
@@ -38,7 +40,8 @@ namespace TMPro
                 for (int i = 0; i < _text.Length; i++)
                     info.characterInfo[i] = new TMP_CharacterInfo
                     {
-                        isVisible = (_capacity == 0 || i < _capacity) && !char.IsWhiteSpace(_text[i])
+                        isVisible = (_capacity == 0 || i < _capacity) && !char.IsWhiteSpace(_text[i]),
+                        index = i
                     };
                 return info;
             }

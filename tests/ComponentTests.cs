@@ -42,7 +42,7 @@ namespace ElleLia.VF.UI.Tests
             });
             Play.Frames(0.2f);
 
-            Assert.Equal("Hello b...", overflowing.text);
+            Assert.Equal("Hello br...", overflowing.text);
             Assert.Equal("Hi there", fitting.text);
         }
 
