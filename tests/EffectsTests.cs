@@ -39,8 +39,9 @@ namespace ElleLia.VF.UI.Tests
             Assert.Equal(new[] { "Hunger_Icon" }, Icons(game, "Status_Group"));
             Assert.Equal(new[] { "Sickness_Icon" }, Icons(game, "Timed_Group"));
 
-            game.Run("effect remove Hunger");
+            game.Run("effect add Cold SettlerNegativeAffection", "effect remove Hunger");
             Assert.Equal(new[] { "Cold_Icon" }, Icons(game, "Status_Group"));
+            Assert.Equal("Negative_Symbol", Symbol(game));
 
             game.Run("effect add Hunger NoAffection", "effect remove Hunger", "effect remove Cold");
             Assert.Empty(Icons(game, "Status_Group"));

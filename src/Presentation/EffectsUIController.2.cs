@@ -133,7 +133,8 @@ namespace ElleLia.VF.UI.Presentation
                 return;
             }
 
-            CreateEffect(group, p_args.Data, p_args.Controller.Definition);
+            // The controller holds the current data, which replaces the queued one on an override.
+            CreateEffect(group, p_args.Controller.Data, p_args.Controller.Definition);
         }
 
         /// <summary>
@@ -224,8 +225,8 @@ namespace ElleLia.VF.UI.Presentation
                 return;
             }
             
-            // Only the first shown icon with the same definition is updated; queued effects are
-            // not.
+            // Only the first shown icon with the same definition is updated; a queued effect takes
+            // its new data when it is shown.
             for (int i = 0; i < _displayedEffects.Count; i++)
             {
                 if (_displayedEffects[i].Item2.Config.Definition.ElementID.Value == p_args.Controller.Definition.ElementID.Value)
