@@ -233,13 +233,13 @@ namespace ElleLia.VF.UI.Presentation
         {
             // The scene's EventSystem, on whichever root it stands, is disabled, and the first root
             // with a SceneContext ends the search.
-            foreach (GameObject root in SceneManager.GetSceneByName(_refs.GameplayScene).GetRootGameObjects())
+            GameObject[] roots = SceneManager.GetSceneByName(_refs.GameplayScene).GetRootGameObjects();
+            _buildEventSystem = roots.Select(x => x.GetComponentInChildren<EventSystem>()).FirstOrDefault(x => x != null);
+            if (_buildEventSystem != null && _buildEventSystem.enabled)
+                _buildEventSystem.enabled = false;
+            foreach (GameObject root in roots)
             {
                 _buildSceneContext = root.GetComponentInChildren<SceneContext>();
-                _buildEventSystem = SceneManager.GetSceneByName(_refs.GameplayScene).GetRootGameObjects()
-                    .Select(x => x.GetComponentInChildren<EventSystem>()).FirstOrDefault(x => x != null);
-                if (_buildEventSystem != null && _buildEventSystem.enabled)
-                    _buildEventSystem.enabled = false;
                 if (_buildSceneContext != null)
                 {
                     // If the context has not resolved yet, the state goes to IDLE so nothing is
