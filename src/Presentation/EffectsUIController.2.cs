@@ -125,9 +125,9 @@ namespace ElleLia.VF.UI.Presentation
                 return;
             }
 
-            // The limit is checked against the effects shown in this group, and excess effects
-            // wait in a queue.
-            if (_displayedEffects.Count(x => group.Pool.Contains(x.Item2)) >= group.MaxEffectsDisplayed)
+            // A group's pool holds MaxEffectsDisplayed icons, so one with no free icon is at its
+            // limit; excess effects wait in a queue.
+            if (GetInactiveFromPool(group) == null)
             {
                 _effectsQueue.Enqueue(p_args);
                 return;
