@@ -77,7 +77,7 @@ namespace ElleLia.VF.UI.Tests
         {
             Host.Game game = Play.Start(null);
             bool saved = false;
-            game.Panel<MenuMenuUIPanelController>("MainMenu").OnSaveOptions += () => saved = true;
+            game.Panel<MainMenuUIPanelController>("MainMenu").OnSaveOptions += () => saved = true;
 
             game.Run("click Exit_Button");
 

@@ -17,7 +17,7 @@ namespace ElleLia.VF.UI.Presentation
         /// </summary>
         public override PanelController CreatePanelController(ref PanelControllerBaseData p_baseData)
         {
-            return new MenuMenuUIPanelController(ref p_baseData, _sfxCollection);
+            return new MainMenuUIPanelController(ref p_baseData, _sfxCollection);
         }
     }
 }

@@ -13,7 +13,7 @@ using UnityEngine.UI;
 
 namespace ElleLia.VF.UI.Presentation
 {
-    public sealed partial class MenuMenuUIPanelController : MenuUIPanelController
+    public sealed partial class MainMenuUIPanelController : MenuUIPanelController
     {
         private Save.Logic.ISaveProjectManager _saveManager;
         private ElleLia.Core.UI.Data.AdditionalPanelData _additionalPanelData;
@@ -25,7 +25,7 @@ namespace ElleLia.VF.UI.Presentation
 
         #region Constructor
 
-        public MenuMenuUIPanelController(ref PanelControllerBaseData p_baseData, MenuUISFXCollection p_sfxCollection)
+        public MainMenuUIPanelController(ref PanelControllerBaseData p_baseData, MenuUISFXCollection p_sfxCollection)
             : base(ref p_baseData, p_sfxCollection)
         {
             _saveManager        = SceneContainer.Project.GetElement<Save.Logic.ISaveProjectManager>(true);
@@ -55,7 +55,7 @@ namespace ElleLia.VF.UI.Presentation
             l_loadGameUIController.OnStartGameRequest += StartGame;
 
             var l_startNewGameRequester = (IMenuStartGameRequester) _compendiumTogglePanel;
-            l_startNewGameRequester.OnStartNewGameRequest += StartNewNewGame;
+            l_startNewGameRequester.OnStartNewGameRequest += StartNewGame;
 
             _continueButton = GetButton("Continue_Button");
             _continueButton.onClick.AddListener(ContinueGame);
@@ -124,7 +124,7 @@ namespace ElleLia.VF.UI.Presentation
                 _sfxCollection.SelectButtonSFX?.Post(_currentCamera.gameObject);
         }
 
-        private void StartNewNewGame()
+        private void StartNewGame()
         {
             // Clearing the loaded flag marks the run as a fresh game rather than a loaded save.
             _saveManager.GameIsLoaded = false;
