@@ -181,11 +181,11 @@ namespace ElleLia.VF.UI.Presentation
             _saveManager.OnFailedGameplayLoad -= FailedLoadSaveHandler;
             _saveManager.OnSuccessGameplayLoad -= SuccessLoadSaveHandler;
             Debug.Log("Failed to load gameplay save file -> going back to main menu!");
-            // Both containers are disposed before returning to scene index 1 so neither scene
+            // Both containers are disposed before returning to the main menu so neither scene
             // keeps running.
             _buildSceneContainer.Dispose();
             ((SceneContainer) Container).Dispose();
-            SceneManager.LoadSceneAsync(1);
+            SceneManager.LoadSceneAsync((int)LoadScenesType.MENU);
         }
         
         private void SetStatus(LoadingSceneStatus p_status)

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using ElleLia.Core.Management.Logic;
 using ElleLia.Core.Time.Data;
 using ElleLia.Core.UI.Logic;
 using ElleLia.VF.Save.Data;
@@ -142,11 +143,11 @@ namespace ElleLia.VF.UI.Presentation
                 .Play()
                 .OnComplete(() =>
                 {
-                    // The scene container is disposed before loading begins and scene index 2
+                    // The scene container is disposed before loading begins and the loading scene
                     // loads, all after the screen is fully faded.
                     SceneContainer.Dispose();
                     _saveManager.BeginLoading();
-                    ScenesManager.LoadSceneAsync(2);
+                    ScenesManager.LoadSceneAsync((int)LoadScenesType.GAME);
                 });
         }
 
