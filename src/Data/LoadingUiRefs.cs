@@ -30,7 +30,7 @@ namespace ElleLia.VF.UI.Data
         
         public CanvasGroup MainGroup => _mainGroup;
         public CanvasGroup PressToContinueGroup => _pressToContinueGroup;
-        public Image loadingScreen => _loadingScreen;
+        public Image LoadingScreen => _loadingScreen;
         public TextMeshProUGUI TipTitle => _tipTitle;
         public TextMeshProUGUI TipText => _tipText;
         public GameObject IconGO => _iconGO;

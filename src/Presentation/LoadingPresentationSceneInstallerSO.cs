@@ -6,7 +6,7 @@ using Zenject;
 namespace ElleLia.VF.UI.Presentation
 {
     /// <summary>
-    /// Scheme asset that builds the credits panel controller.
+    /// Installer asset that creates the loading screen canvas and binds its scene manager.
     /// </summary>
     [CreateAssetMenu(menuName = "KR/Installers/Loading Presentation Installer")]
     public class LoadingPresentationSceneInstallerSO : ScriptableObjectInstaller

@@ -47,8 +47,7 @@ namespace ElleLia.VF.UI.Presentation
            
             _loadingScreens = p_loadingScreens;
             // Throws if the sprite array is empty, because Range(0,0) returns 0.
-            int _loadingScreenIndex = UnityEngine.Random.Range (0, _loadingScreens.Length);
-            _refs.loadingScreen.sprite = _loadingScreens[_loadingScreenIndex];
+            _refs.LoadingScreen.sprite = _loadingScreens[UnityEngine.Random.Range (0, _loadingScreens.Length)];
             
             _refs.PressToContinueGroup.alpha = 0f;
         }
@@ -223,7 +222,7 @@ namespace ElleLia.VF.UI.Presentation
             SetStatus(LoadingSceneStatus.LOADING_BUILD);
         }
 
-        private void OnLoadedBuildScene(AsyncOperation x)
+        private void OnLoadedBuildScene(AsyncOperation p_operation)
         {
             // The gameplay scene becomes active so new objects and lighting belong to it.
             SceneManager.SetActiveScene(SceneManager.GetSceneByName(_refs.GameplayScene));
