@@ -38,10 +38,10 @@ namespace ElleLia.VF.UI.Presentation
             _saveProjectManager.OnFailedGameplaySave += GameplaySaveFailedHandler;
 
             Button resumeButton = PanelReferences.PanelElements[ 1 ].GetReference<Button>( "Continue_Button" );
-            Button loadButton = PanelReferences.PanelElements[ 1 ].GetReference<Button>( "Main_Menu_Button" );
+            Button mainMenuButton = PanelReferences.PanelElements[ 1 ].GetReference<Button>( "Main_Menu_Button" );
 
             resumeButton.onClick.AddListener( ContinueButtonHandler );
-            loadButton.onClick.AddListener( MainMenuButtonHandler );
+            mainMenuButton.onClick.AddListener( MainMenuButtonHandler );
         }
 
         public override void OnDispose()
