@@ -42,7 +42,7 @@ namespace ElleLia.VF.UI.Presentation
             base.PreActivationLogic();
             // Position and timer are reset on every opening, so credits always restart from the
             // bottom.
-            _credits.anchoredPosition = new Vector2(_creditsStartPos.x, _creditsStartPos.y);
+            _credits.anchoredPosition = _creditsStartPos;
             _scroll = false;
             _delayTimer = 0;
         }
