@@ -2,8 +2,10 @@ using System;
 using System.Linq;
 using ElleLia.Core.Management.Logic;
 using ElleLia.Core.Time.Data;
+using ElleLia.Core.UI.Data;
 using ElleLia.Core.UI.Logic;
 using ElleLia.VF.Save.Data;
+using ElleLia.VF.Save.Logic;
 using ElleLia.VF.UI.Data;
 using DG.Tweening;
 using TMPro;
@@ -16,8 +18,8 @@ namespace ElleLia.VF.UI.Presentation
 {
     public sealed partial class MainMenuUIPanelController : MenuUIPanelController
     {
-        private Save.Logic.ISaveProjectManager _saveManager;
-        private ElleLia.Core.UI.Data.AdditionalPanelData _additionalPanelData;
+        private ISaveProjectManager _saveManager;
+        private AdditionalPanelData _additionalPanelData;
         private CanvasGroup _fadeCanvasGroup;
         private ElementReference _gameInfoElement;
         private CreditsPanelController _creditsPanel;
@@ -29,7 +31,7 @@ namespace ElleLia.VF.UI.Presentation
         public MainMenuUIPanelController(ref PanelControllerBaseData p_baseData, MenuUISFXCollection p_sfxCollection)
             : base(ref p_baseData, p_sfxCollection)
         {
-            _saveManager        = SceneContainer.Project.GetElement<Save.Logic.ISaveProjectManager>(true);
+            _saveManager        = SceneContainer.Project.GetElement<ISaveProjectManager>(true);
             // The fade time for starting a game comes from the additional panel data.
             _additionalPanelData = p_baseData.AdditionalPanelData;
         }
