@@ -4,7 +4,7 @@ using UnityEngine;
 namespace ElleLia.VF.UI.Presentation
 {
     /// <summary>
-    /// Simple event publisher for tooltips overing an element.
+    /// Simple event publisher for tooltips hovering an element.
     /// </summary>
     public class TooltipEventPublisher : MonoBehaviour
     {
